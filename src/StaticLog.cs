@@ -55,6 +55,12 @@ namespace HomeServerEtsExportAddIn
 				Log.Log(Thread.CurrentThread.GetHashCode() + " " + text);
 		}
 
+		public void LogVerbose(string text)
+		{
+			// A verbose line goes where an info line goes, under the same conditions.
+			LogInfo(text);
+		}
+
 		private bool LoggingEnabled
 		{
 			get { return (Log != null); }

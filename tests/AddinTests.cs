@@ -1,0 +1,57 @@
+using EIBA.Interop.EtecDOM;
+using EIBA.Interop.Ets3Pro;
+using HomeServerEtsExportAddIn;
+using Xunit;
+
+// The tests open Windows Forms windows, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class AddinTests
+{
+	const string CommandName = "Selsatia ETS Extensions:Selsatia HomeServer XML Export";
+	const string BarName = "Selsatia ETS Extensions";
+
+	static void Connect(XmlExportAddin addin, AomApplication app, ExtHistory history)
+	{
+		addin.OnConnection(app, default(ExtConnectMode), history, new AomAddin(), null);
+	}
+
+	[Fact]
+	public void FirstWorkspaceRegistersTheCommandOnceAndAButtonEachTime()
+	{
+		var app = new AomApplication();
+		var addin = new XmlExportAddin();
+		Connect(addin, app, ExtHistory.extHistoryFirstWorkspace);
+
+		var command = app.Commands[CommandName];
+		Assert.Equal("Selsatia HomeServer XML Export", command.Caption);
+		Assert.Equal("{" + typeof(XmlExportAddin).GUID + "}", command.Handler);
+		Assert.EndsWith(@"\hsexport.ico,0", command.ButtonFace);
+		var buttons = (AomCommandBarControls)app.CommandBars[BarName].Controls;
+		Assert.Equal(new[] { command }, buttons);
+
+		Connect(addin, app, ExtHistory.extHistoryFirstWorkspace);
+		Assert.Same(command, app.Commands[CommandName]);
+		Assert.Equal(new[] { command, command }, buttons);
+	}
+
+	[Fact]
+	public void OtherWorkspacesAddNothing()
+	{
+		var app = new AomApplication();
+		Connect(new XmlExportAddin(), app, (ExtHistory)1);
+
+		Assert.Null(app.Commands[CommandName]);
+		Assert.Null(app.CommandBars[BarName]);
+	}
+
+	[Fact]
+	public void CanHandleRefusesNoSourceAndAnObjectOutsideAProject()
+	{
+		var addin = new XmlExportAddin();
+		var part = new ProjectPart { _Parent = new ProjectPart() };
+
+		Assert.Equal(0, addin.CanHandle(null, null, null));
+		Assert.Equal(0, addin.CanHandle(new DomBaseCollection(part), null, null));
+	}
+}
