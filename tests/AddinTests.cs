@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+using System.Xml;
 using EIBA.Interop.EtecDOM;
 using EIBA.Interop.Ets3Pro;
 using HomeServerEtsExportAddIn;
@@ -53,5 +58,41 @@ public class AddinTests
 
 		Assert.Equal(0, addin.CanHandle(null, null, null));
 		Assert.Equal(0, addin.CanHandle(new DomBaseCollection(part), null, null));
+	}
+}
+
+public class ExecuteTests
+{
+	static readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "execute-test.hsxml");
+
+	static List<string> Execute(IDomBaseCollection selection, Action<Form> answer)
+	{
+		File.Delete(Path);
+		return ModalWindows.Answer(() => new XmlExportAddin().Execute(selection, null, null, null), answer, ModalWindows.Close);
+	}
+
+	static DomBaseCollection SelectKitchen()
+	{
+		return new DomBaseCollection(SampleProject.Create().ProjectParts[0].ProjectParts[0]);
+	}
+
+	[Fact]
+	public void TheFileChosenForAnObjectInsideAProjectGetsThatProjectsExport()
+	{
+		var captions = Execute(SelectKitchen(), ModalWindows.SaveAs(Path));
+
+		Assert.Equal(new[] { "Selsatia HomeServer XML Export", "" }, captions);
+		var file = new XmlDocument();
+		file.Load(Path);
+		Assert.Equal("Sample house", file.DocumentElement.GetAttribute("name"));
+	}
+
+	[Fact]
+	public void ACancelledDialogOrNoSourceWritesNothing()
+	{
+		Assert.Single(Execute(SelectKitchen(), ModalWindows.Close));
+		Assert.False(File.Exists(Path));
+
+		Assert.Empty(Execute(null, ModalWindows.Close));
 	}
 }
