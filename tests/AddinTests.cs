@@ -63,11 +63,11 @@ public class AddinTests
 
 public class ExecuteTests
 {
-	static readonly string Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "execute-test.hsxml");
+	static readonly string FilePath = Path.Combine(Path.GetTempPath(), "execute-test.hsxml");
 
 	static List<string> Execute(IDomBaseCollection selection, Action<Form> answer)
 	{
-		File.Delete(Path);
+		File.Delete(FilePath);
 		return ModalWindows.Answer(() => new XmlExportAddin().Execute(selection, null, null, null), answer, ModalWindows.Close);
 	}
 
@@ -79,11 +79,11 @@ public class ExecuteTests
 	[Fact]
 	public void TheFileChosenForAnObjectInsideAProjectGetsThatProjectsExport()
 	{
-		var captions = Execute(SelectKitchen(), ModalWindows.SaveAs(Path));
+		var captions = Execute(SelectKitchen(), ModalWindows.SaveAs(FilePath));
 
 		Assert.Equal(new[] { "Selsatia HomeServer XML Export", "" }, captions);
 		var file = new XmlDocument();
-		file.Load(Path);
+		file.Load(FilePath);
 		Assert.Equal("Sample house", file.DocumentElement.GetAttribute("name"));
 	}
 
@@ -91,7 +91,7 @@ public class ExecuteTests
 	public void ACancelledDialogOrNoSourceWritesNothing()
 	{
 		Assert.Single(Execute(SelectKitchen(), ModalWindows.Close));
-		Assert.False(File.Exists(Path));
+		Assert.False(File.Exists(FilePath));
 
 		Assert.Empty(Execute(null, ModalWindows.Close));
 	}
