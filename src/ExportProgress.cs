@@ -22,6 +22,8 @@ namespace HomeServerEtsExportAddIn
 
 		private uint _objectsExported = 0;
 
+		private bool _canceled = false;
+
 		public ExportProgress()
 		{
 			InitializeComponent();
@@ -190,17 +192,21 @@ namespace HomeServerEtsExportAddIn
 			labelNumObjects.Text = _objectsExported.ToString();
 			this.Refresh();
 			// DoEvents lets the window repaint and handle clicks, including Cancel, while the
-			// export holds the thread. Click handlers therefore run inside this call.
+			// export holds the thread. A Cancel click is thrown from here, so that the export
+			// stops and its caller catches it.
 			Application.DoEvents();
+			// Inside this namespace this name means the class below, not
+			// System.OperationCanceledException.
+			if (_canceled)
+				throw new OperationCanceledException ("User canceled the operation!");
 		}
 
 		#endregion
 
 		private void buttonCancel_Click(object sender, System.EventArgs e)
 		{
-			// Inside this namespace this name means the class below, not
-			// System.OperationCanceledException.
-			throw new OperationCanceledException ("User canceled the operation!");
+			// An exception thrown here would end in the message loop, not in the export.
+			_canceled = true;
 		}
 	}
 

@@ -82,7 +82,7 @@ public class ExportTests
 	}
 
 	[Fact]
-	public void TheProgressWindowAddsUpTheCountAndItsCancelButtonThrows()
+	public void TheProgressWindowAddsUpTheCountAndACancelClickThrowsFromTheNextUpdate()
 	{
 		using (var progress = new ExportProgress())
 		{
@@ -91,7 +91,9 @@ public class ExportTests
 			progress.IncreaseNumberObjectsExported(4);
 			Assert.Equal("7", progress.Controls["labelNumObjects"].Text);
 
-			Assert.Throws<HomeServerEtsExportAddIn.OperationCanceledException>(() => ((Button)progress.Controls["buttonCancel"]).PerformClick());
+			// The click waits in the message queue until the update pumps it.
+			progress.BeginInvoke((MethodInvoker)((Button)progress.Controls["buttonCancel"]).PerformClick);
+			Assert.Throws<HomeServerEtsExportAddIn.OperationCanceledException>(() => progress.IncreaseNumberObjectsExported(1));
 		}
 	}
 }
