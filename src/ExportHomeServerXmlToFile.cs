@@ -288,7 +288,7 @@ namespace HomeServerEtsExportAddIn
 			_xmlWriter.WriteAttributeString ("objectlength", XmlConvert.ToString(co.CommunicationObjectLength));
 			// Uses the same mapping as the group address size, e.g. objectlength 8 gives sizeinbit
 			// 16.
-			_xmlWriter.WriteAttributeString ("sizeinbit", XmlConvert.ToString(HomeServerEtsExportAddIn.ExportHomeServerXmlToFile.GetSizeInBit(co.CommunicationObjectLength)));
+			_xmlWriter.WriteAttributeString ("sizeinbit", XmlConvert.ToString(GetSizeInBit(co.CommunicationObjectLength)));
 			if (co.EibDataType != null)
 			{
 				_xmlWriter.WriteAttributeString ("dpt-id", XmlConvert.ToString(co.EibDataType.ID));
@@ -383,7 +383,7 @@ namespace HomeServerEtsExportAddIn
 						_xmlWriter.WriteAttributeString ("name", ga.Name);
 						_xmlWriter.WriteAttributeString ("addr", ga.GroupAddress.ToString());
 						_xmlWriter.WriteAttributeString ("objectlength", XmlConvert.ToString(ga.CommunicationObjectLength));
-						_xmlWriter.WriteAttributeString ("sizeinbit", XmlConvert.ToString(HomeServerEtsExportAddIn.ExportHomeServerXmlToFile.GetSizeInBit(ga.CommunicationObjectLength)));
+						_xmlWriter.WriteAttributeString ("sizeinbit", XmlConvert.ToString(GetSizeInBit(ga.CommunicationObjectLength)));
 						_xmlWriter.WriteAttributeString ("type", ga.ObjectType.LocalName);
 						_xmlWriter.WriteAttributeString ("central", XmlConvert.ToString(ga.Central)); 
 						_xmlWriter.WriteAttributeString ("description", ga.Description);

@@ -184,7 +184,7 @@ namespace HomeServerEtsExportAddIn
 	{
 		if (source is IProject)
 		{
-			StartXmlExport((IProject)source as IProject);
+			StartXmlExport((IProject)source);
 
 			break;
 		}
